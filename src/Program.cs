@@ -1,0 +1,23 @@
+using System;
+using System.Windows.Forms;
+
+namespace CYRINO.VS2005AddIns
+{
+    /// <summary>
+    /// Desktop entry point; runs the main form outside the IDE.
+    /// </summary>
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            // Must be called before any window is created, or it throws.
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new frmMain());
+        }
+    }
+}
