@@ -68,6 +68,7 @@ namespace CYRINO.VS2005AddIns
             // leaves them unchanged.
             LocalPath = localPath;
             LocalConfigFile = Utility.GetLocalConfigFile(localConfigPath);
+            IniHelper.CfgFile = LocalConfigFile;
             SystemConfigTemplatePath = systemConfigTemplatePath;
             SystemConfigTemplateCodePath = systemConfigTemplateCodePath;
             SystemConfigTemplateFilePath = systemConfigTemplateFilePath;

@@ -53,26 +53,32 @@ namespace CYRINO.VS2005AddIns.Template
         /// <summary>
         /// A location that is not an existing folder is resolved against Config.LocalPath. A
         /// leading slash or backslash is kept as is; otherwise "/" is inserted, so C:\t with tpl
-        /// gives C:\t/tpl.
+        /// gives C:\t/tpl. frmFileTemplate writes into the same folder.
         /// </summary>
+        public string LocationPath
+        {
+            get
+            {
+                string initialDirectory = Config.LocalPath;
+                if( this.LocationText.Length >0) {
+                    if( Utility.CheckIsFolder(this.LocationText)) { //绝对
+                        initialDirectory = this.LocationText;
+                    } else {
+                        if (this.LocationText.Substring(0, 1) != "/"
+                            && this.LocationText.Substring(0, 1) != "\\")
+                            initialDirectory = initialDirectory + "/" + this.LocationText;
+                        else
+                            initialDirectory += this.LocationText;
+                    }
+                }
+                return initialDirectory;
+            }
+        }
+
         private void pictureBox1_Click(object sender, EventArgs e)
         {
-            string initialDirectory = Config.LocalPath;
-            if( this.LocationText.Length >0) {
-                if( Utility.CheckIsFolder(this.LocationText)) { //绝对
-                    initialDirectory = this.LocationText;
-                } else {
-                    if (this.LocationText.Substring(0, 1) != "/"
-                        && this.LocationText.Substring(0, 1) != "\\")
-                        initialDirectory = initialDirectory + "/" + this.LocationText;
-                    else
-                        initialDirectory += this.LocationText;
-                }
-            }
-
-
             FolderBrowserDialog dialog = new FolderBrowserDialog();
-            dialog.SelectedPath = initialDirectory;
+            dialog.SelectedPath = this.LocationPath;
             dialog.ShowNewFolderButton = true;
             if (dialog.ShowDialog() == DialogResult.OK)
             {

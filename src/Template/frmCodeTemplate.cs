@@ -138,39 +138,10 @@ namespace CYRINO.VS2005AddIns.Template
 
             try
             {
-                // Variables are written into xsltext before the param and select lists are read,
-                // so those lists see the substituted text. Cancelling the variable dialog stops
-                // without inserting anything.
-                List<XSLExtModel> listParamsORG = Biz.GetXSLVariableList(xsltext);
-                if (listParamsORG.Count > 0)
-                {
-                    frmVariable frm = new frmVariable();
-                    frm.Value = listParamsORG;
-                    frm.ShowDialog();
-                    if (frm.DialogResult == DialogResult.OK)
-                    {
-                        listParamsORG = frm.Value;
-                        Biz.SetXSLVariableToText(ref xsltext, listParamsORG);
-                    }
-                    else
-                        return;
-                }
-
-                List<XSLExtModel> listParams = Biz.GetXSLParamList(xsltext);
-                List<XSLExtModel> listSelects = Biz.GetXSLSelectList(xsltext);
-
-                string result = "";
-                if (version == "table")
-                {
-                    string tablename = ucTableSelector1.SelectedTable;
-                    ISQLFatory dal = ucTableSelector1.sqlFatory;
-                    List<ColumnModel> listColumn = Biz.GetColumnList(dal, tablename);
-                    result = Biz.TransformTable(tablename, listColumn, xsltext, listParamsORG, listParams, listSelects);
-                }
-                else
-                {
-                    result = Biz.TransformCustom(xsltext, listParamsORG, listParams, listSelects);
-                }
+                string saveFilename;
+                string result = Generate(ref xsltext, version, this.ucTableSelector1, out saveFilename);
+                if (result == null)
+                    return;
 
                 // The form closes only after a successful insert. Any exception shows its message
                 // and leaves the form open.
@@ -183,6 +154,52 @@ namespace CYRINO.VS2005AddIns.Template
             {
                 MessageBox.Show(ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Runs a template as both template forms do: asks for its variables, then transforms it
+        /// over the selected table or over none. Returns null when the variable dialog is
+        /// cancelled; saveFilename is what the template's SaveFilename parameter gives.
+        /// </summary>
+        internal static string Generate(ref string xsltext, string version, TableSelector tableSelector, out string saveFilename)
+        {
+            saveFilename = "";
+            // Variables are written into xsltext before the param and select lists are read,
+            // so those lists see the substituted text. Cancelling the variable dialog stops
+            // without inserting anything.
+            List<XSLExtModel> listParamsORG = Biz.GetXSLVariableList(xsltext);
+            if (listParamsORG.Count > 0)
+            {
+                frmVariable frm = new frmVariable();
+                frm.Value = listParamsORG;
+                frm.ShowDialog();
+                if (frm.DialogResult == DialogResult.OK)
+                {
+                    listParamsORG = frm.Value;
+                    Biz.SetXSLVariableToText(ref xsltext, listParamsORG);
+                }
+                else
+                    return null;
+            }
+
+            List<XSLExtModel> listParams = Biz.GetXSLParamList(xsltext);
+            List<XSLExtModel> listSelects = Biz.GetXSLSelectList(xsltext);
+
+            string result = "";
+            if (version == "table")
+            {
+                string tablename = tableSelector.SelectedTable;
+                ISQLFatory dal = tableSelector.sqlFatory;
+                List<ColumnModel> listColumn = Biz.GetColumnList(dal, tablename);
+                result = Biz.TransformTable(tablename, listColumn, xsltext, listParamsORG, listParams, listSelects);
+            }
+            else
+            {
+                result = Biz.TransformCustom(xsltext, listParamsORG, listParams, listSelects);
+            }
+
+            saveFilename = Biz.GetSaveFilename(listParamsORG, listParams);
+            return result;
         }
 
         #region Windows 窗体设计器生成的代码
