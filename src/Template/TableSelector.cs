@@ -122,12 +122,12 @@ namespace CYRINO.VS2005AddIns.Template
             this.cbTables.FormattingEnabled = true;
             this.cbTables.Location = new Point(15, 20);
             this.cbTables.Name = "cbTables";
-            this.cbTables.Size = new Size(200, 20);
+            this.cbTables.Size = new Size(180, 20);
             this.cbTables.TabIndex = 0;
             // 
             // btnRefresh
             // 
-            this.btnRefresh.Location = new Point(219, 19);
+            this.btnRefresh.Location = new Point(199, 19);
             this.btnRefresh.Name = "btnRefresh";
             this.btnRefresh.Size = new Size(60, 23);
             this.btnRefresh.TabIndex = 1;
@@ -137,9 +137,9 @@ namespace CYRINO.VS2005AddIns.Template
             // 
             // btnDatabase
             // 
-            this.btnDatabase.Location = new Point(283, 19);
+            this.btnDatabase.Location = new Point(263, 19);
             this.btnDatabase.Name = "btnDatabase";
-            this.btnDatabase.Size = new Size(80, 23);
+            this.btnDatabase.Size = new Size(75, 23);
             this.btnDatabase.TabIndex = 2;
             this.btnDatabase.Text = "Database...";
             this.btnDatabase.UseVisualStyleBackColor = true;
