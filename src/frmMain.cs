@@ -29,25 +29,16 @@ namespace CYRINO.VS2005AddIns
             return (EnvDTE80.DTE2)Marshal.GetActiveObject("VisualStudio.DTE.8.0");
         }
 
-        private void btnCodeTemplate_Click(object sender, EventArgs e)
+        /// <summary>
+        /// Both buttons: each opens its own dialog, as the add-in's commands do.
+        /// </summary>
+        private void btnTemplate_Click(object sender, EventArgs e)
         {
             try
             {
-                frmCodeTemplate codeTemplate = new frmCodeTemplate(GetApplication());
-                codeTemplate.ShowDialog();
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
-        }
-
-        private void btnFileTemplate_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                frmFileTemplate fileTemplate = new frmFileTemplate(GetApplication());
-                fileTemplate.ShowDialog();
+                EnvDTE80.DTE2 application = GetApplication();
+                Form template = sender == this.btnCodeTemplate ? (Form)new frmCodeTemplate(application) : new frmFileTemplate(application);
+                template.ShowDialog();
             }
             catch (Exception ex)
             {
@@ -85,7 +76,7 @@ namespace CYRINO.VS2005AddIns
             this.btnCodeTemplate.TabIndex = 0;
             this.btnCodeTemplate.Text = "Code Template";
             this.btnCodeTemplate.UseVisualStyleBackColor = true;
-            this.btnCodeTemplate.Click += new EventHandler(this.btnCodeTemplate_Click);
+            this.btnCodeTemplate.Click += new EventHandler(this.btnTemplate_Click);
             // 
             // btnFileTemplate
             // 
@@ -95,7 +86,7 @@ namespace CYRINO.VS2005AddIns
             this.btnFileTemplate.TabIndex = 1;
             this.btnFileTemplate.Text = "File Template";
             this.btnFileTemplate.UseVisualStyleBackColor = true;
-            this.btnFileTemplate.Click += new EventHandler(this.btnFileTemplate_Click);
+            this.btnFileTemplate.Click += new EventHandler(this.btnTemplate_Click);
             // 
             // frmMain
             // 
