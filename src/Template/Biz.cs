@@ -468,11 +468,12 @@ namespace CYRINO.VS2005AddIns.Template
                         if (item.ExtName == ext.ExtValue[1])
                         {
                             // The XPath runs against the document being built, so it only sees
-                            // attributes already set by earlier parameters.
+                            // attributes already set by earlier parameters. An element gives its
+                            // text, as the table name element does.
                             XmlNode node = preDoc.SelectSingleNode(item.ExtValue[1]);
                             if (node != null)
                             {
-                                rs = node.Value;
+                                rs = node.InnerText;
                             }
                             break;
                         }

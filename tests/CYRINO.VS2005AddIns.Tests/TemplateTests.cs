@@ -13,9 +13,10 @@ namespace CYRINO.VS2005AddIns.Tests
         const string EntityTemplate = Head
             + "<xsl:output method=\"text\" version=\"table\"/>\n"
             + "<xsl:variable name=\"Namespace\">Demo</xsl:variable>\n"
+            + "<xsl:variable name=\"Table\" select=\"table/name\"/>\n"
             + "<xsl:param name=\"FirstLetterToLower\"></xsl:param>\n"
             + "<xsl:param name=\"DictionaryTrans\">words.txt</xsl:param>\n"
-            + "<xsl:template match=\"/table\">namespace <xsl:value-of select=\"$Namespace\"/> class <xsl:value-of select=\"name\"/>:"
+            + "<xsl:template match=\"/table\">namespace <xsl:value-of select=\"$Namespace\"/> class <xsl:value-of select=\"name\"/>/<xsl:value-of select=\"schema/@FirstLetterToLower[$Table]\"/>:"
             + "<xsl:for-each select=\"schema/field\"><xsl:value-of select=\"@FirstLetterToLower[@Name]\"/>"
             + "(<xsl:value-of select=\"@DictionaryTrans[@Name]\"/>,<xsl:value-of select=\"@Identity\"/>);</xsl:for-each></xsl:template>\n"
             + "</xsl:stylesheet>";
@@ -39,7 +40,8 @@ namespace CYRINO.VS2005AddIns.Tests
 
         /// <summary>
         /// Code Template: the steps of frmCodeTemplate's Generate, with the variable edited as the
-        /// variable dialog does and a dictionary in the solution's txt folder.
+        /// variable dialog does, a dictionary in the solution's txt folder and a select variable
+        /// that reads the table name element.
         /// </summary>
         [Fact]
         public void CodeTemplateGeneratesOverTheTableWithVariablesSet()
@@ -55,7 +57,7 @@ namespace CYRINO.VS2005AddIns.Tests
             List<XSLExtModel> parms = Biz.GetXSLParamList(xsltext);
             string result = Biz.TransformTable("Person", Columns(), xsltext, variables, parms, Biz.GetXSLSelectList(xsltext));
 
-            Assert.Equal("namespace Shop & Co class Person:id(Key,True);userName(Login,False);", result);
+            Assert.Equal("namespace Shop & Co class Person/person:id(Key,True);userName(Login,False);", result);
         }
 
         /// <summary>
