@@ -82,10 +82,10 @@ namespace CYRINO.VS2005AddIns.Template
             dialog.ShowNewFolderButton = true;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                // If the chosen path contains LocalPath, LocalPath.Length characters are removed
-                // from the front and the separator is kept. C:\t\x is stored as \x, which the code
-                // above turns back into C:\t\x.
-                if( dialog.SelectedPath.IndexOf(Config.LocalPath)>-1 ) {
+                // If the chosen path is LocalPath or a folder under it, LocalPath.Length characters
+                // are removed from the front and the separator is kept. C:\t\x is stored as \x,
+                // which LocationPath turns back into C:\t\x; C:\t2 is kept whole.
+                if( (dialog.SelectedPath + System.IO.Path.DirectorySeparatorChar).StartsWith(Config.LocalPath + System.IO.Path.DirectorySeparatorChar) ) {
                     this.LocationText = dialog.SelectedPath.Substring(Config.LocalPath.Length);
                 } else {
                     this.LocationText = dialog.SelectedPath;
