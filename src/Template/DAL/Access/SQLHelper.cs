@@ -55,12 +55,23 @@ namespace CYRINO.VS2005AddIns.Template.DAL.Access
             // caller reuse them.
             OleDbConnection conn = new OleDbConnection(connectionString);
             OleDbCommand sqlCommand = new OleDbCommand();
-            PrepareCommand(conn, null, sqlCommand, sqlText, parms);
-            OleDbDataReader dr = sqlCommand.ExecuteReader(CommandBehavior.CloseConnection);
-            sqlCommand.Parameters.Clear();
-            sqlCommand.Dispose();
-
-            return dr;
+            try
+            {
+                PrepareCommand(conn, null, sqlCommand, sqlText, parms);
+                OleDbDataReader dr = sqlCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                return dr;
+            }
+            catch
+            {
+                // No reader is returned to close the connection.
+                conn.Close();
+                throw;
+            }
+            finally
+            {
+                sqlCommand.Parameters.Clear();
+                sqlCommand.Dispose();
+            }
         }
 
         #endregion

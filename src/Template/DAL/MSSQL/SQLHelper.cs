@@ -16,10 +16,22 @@ namespace CYRINO.VS2005AddIns.Template.DAL.MSSQL
         {
             SqlConnection cn = new SqlConnection(connectionString);
             SqlCommand cmd = new SqlCommand();
-            PrepareCommand(cn, null, cmd, sqlText, parms);
-            SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            cmd.Parameters.Clear(); cmd.Dispose();
-            return dr;
+            try
+            {
+                PrepareCommand(cn, null, cmd, sqlText, parms);
+                SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                return dr;
+            }
+            catch
+            {
+                // No reader is returned to close the connection.
+                cn.Close();
+                throw;
+            }
+            finally
+            {
+                cmd.Parameters.Clear(); cmd.Dispose();
+            }
         }
         private static void PrepareCommand(SqlConnection connection, SqlTransaction trans, SqlCommand sqlCommand, string sqlText, SqlParameter[] parms)
         {

@@ -16,10 +16,22 @@ namespace CYRINO.VS2005AddIns.Template.DAL.MySQL
         {
             MySqlConnection cn = new MySqlConnection(connectionString);
             MySqlCommand cmd = new MySqlCommand();
-            PrepareCommand(cn, null, cmd, sqlText, parms);
-            MySqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            cmd.Parameters.Clear(); cmd.Dispose();
-            return dr;
+            try
+            {
+                PrepareCommand(cn, null, cmd, sqlText, parms);
+                MySqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                return dr;
+            }
+            catch
+            {
+                // No reader is returned to close the connection.
+                cn.Close();
+                throw;
+            }
+            finally
+            {
+                cmd.Parameters.Clear(); cmd.Dispose();
+            }
         }
         private static void PrepareCommand(MySqlConnection connection, MySqlTransaction trans, MySqlCommand sqlCommand, string sqlText, MySqlParameter[] parms)
         {

@@ -16,10 +16,22 @@ namespace CYRINO.VS2005AddIns.Template.DAL.Oracle
         {
             OracleConnection cn = new OracleConnection(connectionString);
             OracleCommand cmd = new OracleCommand();
-            PrepareCommand(cn, null, cmd, sqlText, parms);
-            OracleDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            cmd.Parameters.Clear(); cmd.Dispose();
-            return dr;
+            try
+            {
+                PrepareCommand(cn, null, cmd, sqlText, parms);
+                OracleDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                return dr;
+            }
+            catch
+            {
+                // No reader is returned to close the connection.
+                cn.Close();
+                throw;
+            }
+            finally
+            {
+                cmd.Parameters.Clear(); cmd.Dispose();
+            }
         }
         private static void PrepareCommand(OracleConnection connection, OracleTransaction trans, OracleCommand sqlCommand, string sqlText, OracleParameter[] parms)
         {

@@ -17,12 +17,24 @@ namespace CYRINO.VS2005AddIns.Template.DAL.SQLite
         {
             SQLiteConnection cn = new SQLiteConnection(connectionString);
             SQLiteCommand cmd = new SQLiteCommand();
-            PrepareCommand(cn, null, cmd, sqlText, parms);
-            SQLiteDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            // The parameters are cleared so the same parameter objects can be added to another
-            // command.
-            cmd.Parameters.Clear(); cmd.Dispose();
-            return dr;
+            try
+            {
+                PrepareCommand(cn, null, cmd, sqlText, parms);
+                SQLiteDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                return dr;
+            }
+            catch
+            {
+                // No reader is returned to close the connection.
+                cn.Close();
+                throw;
+            }
+            finally
+            {
+                // The parameters are cleared so the same parameter objects can be added to another
+                // command.
+                cmd.Parameters.Clear(); cmd.Dispose();
+            }
         }
         private static void PrepareCommand(SQLiteConnection connection, SQLiteTransaction trans, SQLiteCommand sqlCommand, string sqlText, SQLiteParameter[] parms)
         {
