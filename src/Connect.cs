@@ -149,14 +149,18 @@ namespace CYRINO.VS2005AddIns
 
                         // Dialogs are modal and receive the DTE so they can act on the open
                         // solution.
-                        frmCodeTemplate codeTemplate = new frmCodeTemplate(applicationDTE2);
-                        codeTemplate.ShowDialog();
+                        using (frmCodeTemplate codeTemplate = new frmCodeTemplate(applicationDTE2))
+                        {
+                            codeTemplate.ShowDialog();
+                        }
 
                         break;
                     case "CYRINO.VS2005AddIns.Connect.FileTemplate":
 
-                        frmFileTemplate fileTemplate = new frmFileTemplate(applicationDTE2);
-                        fileTemplate.ShowDialog();
+                        using (frmFileTemplate fileTemplate = new frmFileTemplate(applicationDTE2))
+                        {
+                            fileTemplate.ShowDialog();
+                        }
 
                         break;
                 }

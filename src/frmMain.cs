@@ -37,8 +37,10 @@ namespace CYRINO.VS2005AddIns
             try
             {
                 EnvDTE80.DTE2 application = GetApplication();
-                Form template = sender == this.btnCodeTemplate ? (Form)new frmCodeTemplate(application) : new frmFileTemplate(application);
-                template.ShowDialog();
+                using (Form template = sender == this.btnCodeTemplate ? (Form)new frmCodeTemplate(application) : new frmFileTemplate(application))
+                {
+                    template.ShowDialog();
+                }
             }
             catch (Exception ex)
             {

@@ -69,10 +69,12 @@ namespace CYRINO.VS2005AddIns.Template
 
         private void btnDatabase_Click(object sender, EventArgs e)
         {
-            frmDatabase frm = new frmDatabase();
-            if (frm.ShowDialog() == DialogResult.OK)
+            using (frmDatabase frm = new frmDatabase())
             {
-                this.LoadTables(true);
+                if (frm.ShowDialog() == DialogResult.OK)
+                {
+                    this.LoadTables(true);
+                }
             }
         }
 

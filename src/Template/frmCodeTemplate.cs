@@ -111,8 +111,10 @@ namespace CYRINO.VS2005AddIns.Template
 
         private void btnViewTemplate_Click(object sender, EventArgs e)
         {
-            frmViewTemplate frm = new frmViewTemplate(xslfile);
-            frm.ShowDialog();
+            using (frmViewTemplate frm = new frmViewTemplate(xslfile))
+            {
+                frm.ShowDialog();
+            }
             
         }
 
@@ -138,8 +140,10 @@ namespace CYRINO.VS2005AddIns.Template
 
             try
             {
+                // Variables are filled into a copy, so the next click asks for them again.
+                string text = xsltext;
                 string saveFilename;
-                string result = Generate(ref xsltext, version, this.ucTableSelector1, out saveFilename);
+                string result = Generate(ref text, version, this.ucTableSelector1, out saveFilename);
                 if (result == null)
                     return;
 
@@ -170,16 +174,18 @@ namespace CYRINO.VS2005AddIns.Template
             List<XSLExtModel> listParamsORG = Biz.GetXSLVariableList(xsltext);
             if (listParamsORG.Count > 0)
             {
-                frmVariable frm = new frmVariable();
-                frm.Value = listParamsORG;
-                frm.ShowDialog();
-                if (frm.DialogResult == DialogResult.OK)
+                using (frmVariable frm = new frmVariable())
                 {
-                    listParamsORG = frm.Value;
-                    Biz.SetXSLVariableToText(ref xsltext, listParamsORG);
+                    frm.Value = listParamsORG;
+                    frm.ShowDialog();
+                    if (frm.DialogResult == DialogResult.OK)
+                    {
+                        listParamsORG = frm.Value;
+                        Biz.SetXSLVariableToText(ref xsltext, listParamsORG);
+                    }
+                    else
+                        return null;
                 }
-                else
-                    return null;
             }
 
             List<XSLExtModel> listParams = Biz.GetXSLParamList(xsltext);
