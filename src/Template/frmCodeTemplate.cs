@@ -140,10 +140,8 @@ namespace CYRINO.VS2005AddIns.Template
 
             try
             {
-                // Variables are filled into a copy, so the next click asks for them again.
-                string text = xsltext;
                 string saveFilename;
-                string result = Generate(ref text, version, this.ucTableSelector1, out saveFilename);
+                string result = Generate(xsltext, version, this.ucTableSelector1, out saveFilename);
                 if (result == null)
                     return;
 
@@ -165,12 +163,12 @@ namespace CYRINO.VS2005AddIns.Template
         /// over the selected table or over none. Returns null when the variable dialog is
         /// cancelled; saveFilename is what the template's SaveFilename parameter gives.
         /// </summary>
-        internal static string Generate(ref string xsltext, string version, TableSelector tableSelector, out string saveFilename)
+        internal static string Generate(string xsltext, string version, TableSelector tableSelector, out string saveFilename)
         {
             saveFilename = "";
-            // Variables are written into xsltext before the param and select lists are read,
-            // so those lists see the substituted text. Cancelling the variable dialog stops
-            // without inserting anything.
+            // Variables are written into this copy of the template text before the param and
+            // select lists are read, so those lists see the substituted text and the next run asks
+            // for them again. Cancelling the variable dialog stops without inserting anything.
             List<XSLExtModel> listParamsORG = Biz.GetXSLVariableList(xsltext);
             if (listParamsORG.Count > 0)
             {

@@ -76,7 +76,7 @@ namespace CYRINO.VS2005AddIns.Template
                     }
 
                     string saveFilename;
-                    string result = frmCodeTemplate.Generate(ref xsltext, version, this.ucTableSelector1, out saveFilename);
+                    string result = frmCodeTemplate.Generate(xsltext, version, this.ucTableSelector1, out saveFilename);
                     if (result == null)
                     {
                         return;
