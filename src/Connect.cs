@@ -90,12 +90,9 @@ namespace CYRINO.VS2005AddIns
                 // down.
                 if (disconnectMode == ext_DisconnectMode.ext_dm_UserClosed || disconnectMode == ext_DisconnectMode.ext_dm_HostShutdown)
                 {
-                    EnvDTE.Command command;
-
-                    command = null;
                     // Full names are the add-in class name plus the short names registered in
                     // OnConnection.
-                    command = applicationDTE2.Commands.Item("CYRINO.VS2005AddIns.Connect.CodeTemplate", -1);
+                    EnvDTE.Command command = applicationDTE2.Commands.Item("CYRINO.VS2005AddIns.Connect.CodeTemplate", -1);
                     if (command != null)
                     {
                         command.Delete();

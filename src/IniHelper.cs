@@ -30,7 +30,7 @@ namespace CYRINO.VS2005AddIns
             // The buffer is 255 characters including the terminator, so longer values come back
             // truncated. A missing key returns the "" default.
             StringBuilder sb = new StringBuilder(255);
-            int i = GetPrivateProfileString(section, key, "", sb, 255, CfgFile);
+            GetPrivateProfileString(section, key, "", sb, 255, CfgFile);
             return sb.ToString();
         }
 

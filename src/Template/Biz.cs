@@ -81,7 +81,6 @@ namespace CYRINO.VS2005AddIns.Template
         /// </summary>
         public static string GetXSLVersion(string xsltext)
         {
-            List<XSLExtModel> columns = new List<XSLExtModel>();
             Regex regex = new Regex("output([^<>]*)version=\"([^\"]*)\"", RegexOptions.IgnoreCase);
             Match match = regex.Match(xsltext);
             if (match.Success)
@@ -360,11 +359,8 @@ namespace CYRINO.VS2005AddIns.Template
         /// </summary>
         public static string TransformCustom(string xsltext, List<XSLExtModel> variables, List<XSLExtModel> parms, List<XSLExtModel> selects)
         {
-            StringBuilder sb = new StringBuilder();
-            sb.Append("<table><schema></schema></table>");
-
             XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.LoadXml(sb.ToString());
+            xmlDoc.LoadXml("<table><schema></schema></table>");
             XmlElement xe = (XmlElement)xmlDoc.SelectSingleNode("table/schema");
             foreach (XSLExtModel ext in parms)
             {
