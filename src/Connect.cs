@@ -14,7 +14,7 @@ namespace CYRINO.VS2005AddIns
     /// </summary>
     public class Connect : IDTExtensibility2, IDTCommandTarget
     {
-        private AddIn addInInstAddIn;
+        private AddIn addInInstance;
         private DTE2 applicationDTE2;
         private List<string> addMenuFileTypes = new List<string>();
 
@@ -38,7 +38,7 @@ namespace CYRINO.VS2005AddIns
         public void OnConnection(object application, ext_ConnectMode connectMode, object addInInst, ref Array custom)
         {
             applicationDTE2 = (DTE2)application;
-            addInInstAddIn = (AddIn)addInInst;
+            addInInstance = (AddIn)addInInst;
 
             // Commands are registered only on startup loads, not on command line or UI setup
             // modes.
@@ -54,7 +54,7 @@ namespace CYRINO.VS2005AddIns
                 {
                     // Throws if the command already exists; the catch then shows the error, and
                     // the rest of the setup is skipped.
-                    EnvDTE.Command commandCodeTemplate = commands.AddNamedCommand2(addInInstAddIn, "CodeTemplate", "Code Template", "", true, System.Reflection.Missing.Value, ref commandValue, (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled, (int)vsCommandStyle.vsCommandStylePictAndText, vsCommandControlType.vsCommandControlTypeButton);
+                    EnvDTE.Command commandCodeTemplate = commands.AddNamedCommand2(addInInstance, "CodeTemplate", "Code Template", "", true, System.Reflection.Missing.Value, ref commandValue, (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled, (int)vsCommandStyle.vsCommandStylePictAndText, vsCommandControlType.vsCommandControlTypeButton);
 
                     foreach (string item in addMenuFileTypes)
                     {
@@ -68,7 +68,7 @@ namespace CYRINO.VS2005AddIns
                         commandCodeTemplate.AddControl(commandBarCode, 1);
                     }
 
-                    EnvDTE.Command commandFileTemplate = commands.AddNamedCommand2(addInInstAddIn, "FileTemplate", "File Template", "", true, System.Reflection.Missing.Value, ref commandValue, (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled, (int)vsCommandStyle.vsCommandStylePictAndText, vsCommandControlType.vsCommandControlTypeButton);
+                    EnvDTE.Command commandFileTemplate = commands.AddNamedCommand2(addInInstance, "FileTemplate", "File Template", "", true, System.Reflection.Missing.Value, ref commandValue, (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled, (int)vsCommandStyle.vsCommandStylePictAndText, vsCommandControlType.vsCommandControlTypeButton);
                     // File Template goes on the Solution Explorer context menu of the solution
                     // node.
                     Microsoft.VisualStudio.CommandBars.CommandBar commandBarSolution = commandBars["Solution"];

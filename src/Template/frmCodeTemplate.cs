@@ -169,17 +169,17 @@ namespace CYRINO.VS2005AddIns.Template
             // Variables are written into this copy of the template text before the param and
             // select lists are read, so those lists see the substituted text and the next run asks
             // for them again. Cancelling the variable dialog stops without inserting anything.
-            List<XSLExtModel> listParamsORG = Biz.GetXSLVariableList(xsltext);
-            if (listParamsORG.Count > 0)
+            List<XSLExtModel> listVariables = Biz.GetXSLVariableList(xsltext);
+            if (listVariables.Count > 0)
             {
                 using (frmVariable frm = new frmVariable())
                 {
-                    frm.Value = listParamsORG;
+                    frm.Value = listVariables;
                     frm.ShowDialog();
                     if (frm.DialogResult == DialogResult.OK)
                     {
-                        listParamsORG = frm.Value;
-                        Biz.SetXSLVariableToText(ref xsltext, listParamsORG);
+                        listVariables = frm.Value;
+                        Biz.SetXSLVariableToText(ref xsltext, listVariables);
                     }
                     else
                         return null;
@@ -195,14 +195,14 @@ namespace CYRINO.VS2005AddIns.Template
                 string tablename = tableSelector.SelectedTable;
                 ISQLFatory dal = tableSelector.sqlFatory;
                 List<ColumnModel> listColumn = Biz.GetColumnList(dal, tablename);
-                result = Biz.TransformTable(tablename, listColumn, xsltext, listParamsORG, listParams, listSelects);
+                result = Biz.TransformTable(tablename, listColumn, xsltext, listVariables, listParams, listSelects);
             }
             else
             {
-                result = Biz.TransformCustom(xsltext, listParamsORG, listParams, listSelects);
+                result = Biz.TransformCustom(xsltext, listVariables, listParams, listSelects);
             }
 
-            saveFilename = Biz.GetSaveFilename(listParamsORG, listParams);
+            saveFilename = Biz.GetSaveFilename(listVariables, listParams);
             return result;
         }
 

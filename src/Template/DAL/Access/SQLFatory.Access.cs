@@ -68,14 +68,14 @@ namespace CYRINO.VS2005AddIns.Template.DAL.Access
             connection.Open();
             // Column and key schemas are both read before the connection is closed.
             DataTable dt = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new object[] { null, null, tablename, null });
-            DataTable xt = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[] { null, null, tablename });
+            DataTable primaryKeys = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[] { null, null, tablename });
             connection.Close();
 
             // The query's reader schema gives .NET DataType and ColumnSize, which the OLE DB
             // column table lacks.
             string sql = string.Format("SELECT TOP 1 * FROM [{0}];", tablename.Replace("]", "]]"));
             OleDbDataReader dr = SQLHelper.DataReader(connectionString, sql, null);
-            DataTable st = dr.GetSchemaTable();
+            DataTable readerSchema = dr.GetSchemaTable();
             dr.Close();
 
             // Schema rows are not guaranteed in column order, so they are sorted by
@@ -87,14 +87,24 @@ namespace CYRINO.VS2005AddIns.Template.DAL.Access
             {
                 ColumnModel column = new ColumnModel();
                 column.Name = row["COLUMN_NAME"];
-                column.Identity = xt.Select("COLUMN_NAME='" + Convert.ToString(column.Name).Replace("'", "''") + "'").Length > 0;
+                column.Identity = primaryKeys.Select("COLUMN_NAME='" + Convert.ToString(column.Name).Replace("'", "''") + "'").Length > 0;
                 // Counts as auto-increment only when flags equal 90 and the OLE DB type code
                 // equals 3.
                 column.Increment = row["COLUMN_FLAGS"].ToString() == "90" && row["DATA_TYPE"].ToString() == "3";
                 column.AllowNull = row["IS_NULLABLE"];
                 // Falls back to the OLE DB length and type code when the reader schema has no
                 // matching column name.
-                DataRow[] jds = st.Select("ColumnName='" + Convert.ToString(column.Name).Replace("'", "''") + "'"); if (jds.Length == 0) { column.ColumnSize = row["CHARACTER_MAXIMUM_LENGTH"]; column.DataType = row["DATA_TYPE"]; } else { column.ColumnSize = jds[0]["ColumnSize"]; column.DataType = jds[0]["DataType"]; }
+                DataRow[] readerColumns = readerSchema.Select("ColumnName='" + Convert.ToString(column.Name).Replace("'", "''") + "'");
+                if (readerColumns.Length == 0)
+                {
+                    column.ColumnSize = row["CHARACTER_MAXIMUM_LENGTH"];
+                    column.DataType = row["DATA_TYPE"];
+                }
+                else
+                {
+                    column.ColumnSize = readerColumns[0]["ColumnSize"];
+                    column.DataType = readerColumns[0]["DataType"];
+                }
                 columns.Add(column);
             }
             return columns;

@@ -29,12 +29,12 @@ namespace CYRINO.VS2005AddIns.Template.DAL.MySQL
                 MySqlDataReader dr = SQLHelper.DataReader(connectionString, sql, null);
                 while (dr.Read())
                 {
-                    string cn = dr.GetString(0);
-                    if (cn == "mysql" || cn == "information_schema")
+                    string database = dr.GetString(0);
+                    if (database == "mysql" || database == "information_schema")
                     {
                         continue;
                     }
-                    databases.Add(cn);
+                    databases.Add(database);
                 }
                 dr.Close();
                 return databases;
