@@ -79,11 +79,11 @@ database=";
                 int verticalScrollBar = combobox.Items.Count > combobox.MaxDropDownItems ?
                                          SystemInformation.VerticalScrollBarWidth : 0;
                 //获取最长项的宽度
-                foreach (var items in combobox.Items)
+                foreach (var item in combobox.Items)
                 {
-                    if (items == null)
+                    if (item == null)
                         return;
-                    len = (int)objGraph.MeasureString(items.ToString(), font).Width;
+                    len = (int)objGraph.MeasureString(item.ToString(), font).Width;
                     if (len > maxWidth)
                         maxWidth = len;
                 }

@@ -56,16 +56,16 @@ namespace CYRINO.VS2005AddIns.Template.DAL.Oracle
 
             try
             {
-                bool b = false;
+                bool result = false;
 
                 OracleDataReader dr = SQLHelper.DataReader(connectionString, "SELECT 1;");
                 if (dr.Read())
                 {
-                    b = true;
+                    result = true;
                 }
                 dr.Close();
 
-                return b;
+                return result;
             }
             catch (Exception ex)
             {
